@@ -174,6 +174,23 @@ public class GameTests
     }
 
     [Fact]
+    public void TalkingToOneInmateMarksNoOtherInmate()
+    {
+        EnterPrison();
+        Wiezien[] two = fabula.listaWiezniow.Where(w => w.gameObject.activeSelf).Take(2).ToArray();
+        foreach (Wiezien w in two)
+        {
+            w.alibi[0].pewnosc = 1f;
+            w.podejrzenie = "Podejrzewam kogoś z bloku B.";
+            w.podejrzenieDostepneOdDnia = 1;
+        }
+        Run("use " + two[0].gameObject.name, "say", "say 3", "use " + two[1].gameObject.name, "say", "say 1", "say", "say 2");
+        Assert.True(two[1].alibiSprawdzone && two[1].podejrzenieZnane);
+        Assert.False(two[0].alibiSprawdzone);
+        Assert.False(two[0].podejrzenieZnane);
+    }
+
+    [Fact]
     public void CaseFilesListEveryInmateAndShowHisFile()
     {
         fabula.listaWiezniow.Reverse();

@@ -117,10 +117,11 @@ namespace PixelCrushers.DialogueSystem
             for (int i = 0; i < 5; i++)
             {
                 cv.dialogueEntries.Find(x => x.Title == string.Format("Alibi{0}", i + 1)).DialogueText = alibi.FirstOrDefault(x => x.numerZbrodni == i + 1).text;
-                // Only confidence above 0.7 marks the alibi as checked. Below that, old listeners
-                // are cleared, since "Temp" is shared between inmates.
+                // Only confidence above 0.7 marks the alibi as checked. Old listeners are cleared
+                // in either case, since "Temp" is shared between inmates.
                 if (alibi.FirstOrDefault(x => x.numerZbrodni == i + 1).pewnosc > 0.7)
                 {
+                    cv.dialogueEntries.Find(x => x.Title == string.Format("Alibi{0}", i + 1)).onExecute.RemoveAllListeners();
                     cv.dialogueEntries.Find(x => x.Title == string.Format("Alibi{0}", i + 1)).onExecute.AddListener(setAlibi);
                 }
                 else
@@ -134,6 +135,7 @@ namespace PixelCrushers.DialogueSystem
             if (fabula.dzien >= podejrzenieDostepneOdDnia)
             { 
                 cv.dialogueEntries.Find(x => x.Title == "podejrzenie").DialogueText = podejrzenie;
+                cv.dialogueEntries.Find(x => x.Title == "podejrzenie").onExecute.RemoveAllListeners();
                 cv.dialogueEntries.Find(x => x.Title == "podejrzenie").onExecute.AddListener(zapytanoOPodejrzenie);
             }
             else
