@@ -32,7 +32,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Host.scene.Where(o => o.activeInHierarchy).SelectMany(o => o.allComponents).OfType<T>().ToArray();
+            return Host.scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToArray();
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -49,7 +49,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
         public bool activeSelf { get; private set; } = true;
-        List<Component> components = new List<Component>();
+        internal List<Component> components = new List<Component>();
 
         public GameObject(string name, params Type[] components)
         {
@@ -62,7 +62,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        internal IEnumerable<Component> allComponents => components;
 
         public void SetActive(bool value)
         {
@@ -153,7 +152,7 @@ namespace UnityEngine
         /// </summary>
         public T[] GetComponentsInChildren<T>()
         {
-            IEnumerable<T> found = gameObject.allComponents.OfType<T>();
+            IEnumerable<T> found = gameObject.components.OfType<T>();
             foreach (Transform child in transform)
                 if (child.gameObject.activeSelf)
                     found = found.Concat(child.GetComponentsInChildren<T>());
