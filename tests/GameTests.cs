@@ -17,6 +17,11 @@ public class GameTests
 
     public GameTests()
     {
+        Build();
+    }
+
+    void Build()
+    {
         Program.Build();
         fabula = Object.FindObjectOfType<Fabula>();
         player = Object.FindObjectOfType<FirstPersonAIO>();
@@ -266,9 +271,7 @@ public class GameTests
         List<string> lines = new List<string>();
         foreach (string ending in new[] { "MordercaWlasciwy", "Koniec 2", "Koniec 3", "" })
         {
-            Program.Build();
-            fabula = Object.FindObjectOfType<Fabula>();
-            player = Object.FindObjectOfType<FirstPersonAIO>();
+            Build();
             fabula.ZadzwonTelefonem();
             Assert.False(fabula.drzwiMieszkania.GetComponent<Usable>().enabled);
             if (ending != "")
