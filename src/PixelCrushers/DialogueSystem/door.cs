@@ -54,8 +54,8 @@ namespace PixelCrushers.DialogueSystem
             is_open = true;
             transform.GetComponent<Animator>().SetBool("Open", is_open);
             if (transform.GetComponent<Usable>() != null)
-                transform.GetComponent<Usable>().enabled = true;
-            else transform.GetComponentInChildren<Usable>().enabled = true;
+                transform.GetComponent<Usable>().enabled = false;
+            else transform.GetComponentInChildren<Usable>().enabled = false;
         }
 
         /// <summary>
@@ -66,8 +66,8 @@ namespace PixelCrushers.DialogueSystem
             is_open = true;
             transform.GetComponent<Animator>().SetBool("Open", is_open);
             if (transform.GetComponent<Usable>() != null)
-                transform.GetComponent<Usable>().enabled = true;
-            else transform.GetComponentInChildren<Usable>().enabled = true;
+                transform.GetComponent<Usable>().enabled = false;
+            else transform.GetComponentInChildren<Usable>().enabled = false;
         }
     }
 }
