@@ -362,12 +362,11 @@ namespace PixelCrushers.DialogueSystem
                         pointsMinu++;
                     }
                 }
-                // Despite the name, this is the remaining time in seconds. For example, 125.4 s
-                // left shows "02:05".
-                var minutes = (dayTime - currentDayTime);
+                // The remaining time in seconds. For example, 125.4 s left shows "02:05".
+                var secondsLeft = (dayTime - currentDayTime);
 
-                var minutesAmount = Mathf.Floor(minutes / 60);
-                var secondsAmount = Mathf.Floor(minutes % 60);
+                var minutesAmount = Mathf.Floor(secondsLeft / 60);
+                var secondsAmount = Mathf.Floor(secondsLeft % 60);
 
                 // MINUTY
                 var minutesString = minutesAmount.ToString();
