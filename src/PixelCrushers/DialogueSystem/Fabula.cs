@@ -399,7 +399,6 @@ namespace PixelCrushers.DialogueSystem
                 GameObject instance = Instantiate(prefarbDoOskarzania.gameObject, prefarbDoOskarzania.GetComponent<RectTransform>().localPosition,
                                       prefarbDoOskarzania.rectTransform.rotation, prefarbDoOskarzania.rectTransform.parent);
 
-                RectTransform rs = instance.GetComponent<RectTransform>();
                 instance.GetComponent<RectTransform>().anchoredPosition = new Vector2(prefarbDoOskarzania.GetComponent<RectTransform>().anchoredPosition.x, prefarbDoOskarzania.GetComponent<RectTransform>().anchoredPosition.y + offset);
 
 
@@ -640,7 +639,6 @@ namespace PixelCrushers.DialogueSystem
                 GameObject instance = Instantiate(akta.listItem.gameObject, akta.listItem.GetComponent<RectTransform>().localPosition,
                                       akta.listItem.rectTransform.rotation, akta.listItem.rectTransform.parent);
 
-                RectTransform rs = instance.GetComponent<RectTransform>();
                 instance.GetComponent<RectTransform>().anchoredPosition = new Vector2(akta.listItem.GetComponent<RectTransform>().anchoredPosition.x, akta.listItem.GetComponent<RectTransform>().anchoredPosition.y + offset);
 
 
