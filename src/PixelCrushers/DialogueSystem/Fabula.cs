@@ -65,7 +65,7 @@ namespace PixelCrushers.DialogueSystem
         /// The score loses 5 per minute in the prison, 40 per night and 100 per wrong accusation.
         /// </summary>
         public float punkty = 1000f;
-        private int pointsMinu = 1;
+        private int minutaKary = 1;
 
         public bool telefon = false;
         public GameObject telefonGameObject;
@@ -270,7 +270,7 @@ namespace PixelCrushers.DialogueSystem
         {
             currentDayTime = 0;
             wymaganySen = false;
-            pointsMinu = 1;
+            minutaKary = 1;
 
             // Past day 5 no murder is left, so the third ending is set and the phone rings.
             if (dzien > 5)
@@ -356,10 +356,10 @@ namespace PixelCrushers.DialogueSystem
                     // One penalty per full minute in the prison. For example, past 60 s five
                     // points go and the next check waits for 120 s. nextDay2 resets the counter to
                     // 1.
-                    if(currentDayTime > 60 * pointsMinu)
+                    if(currentDayTime > 60 * minutaKary)
                     {
                         punkty -= 5;
-                        pointsMinu++;
+                        minutaKary++;
                     }
                 }
                 // The remaining time in seconds. For example, 125.4 s left shows "02:05".
@@ -560,7 +560,7 @@ namespace PixelCrushers.DialogueSystem
                 // Liars always get a suspicion, and others get one with a 30% chance.
                 if (UnityEngine.Random.Range(1, 101) <= 30 || wiezien.klamca)
                 {
-                    int fail = UnityEngine.Random.Range(1, 101);
+                    int wylosowana = UnityEngine.Random.Range(1, 101);
 
                     // The suspicion unlocks on a random day 1–5.
                     wiezien.podejrzenieDostepneOdDnia = UnityEngine.Random.Range(1, 6);
@@ -575,15 +575,15 @@ namespace PixelCrushers.DialogueSystem
 
                     // Sets how precise the hint is: 20% name the cell number, 40% the floor and
                     // 40% the block.
-                    if (fail <= 20)
+                    if (wylosowana <= 20)
                     {
                         wiezien.podejrzenie = "Nie jestem pewny, ale wydaje mi się, że mordeca jest z celi 0" + przypisanyWiezien.numer + ". Nie widziałem go, ale widziałem, że ktoś z tak oznaczonym uniformem spotkał się z ofiarą.";
                     }
-                    else if (fail <= 60)
+                    else if (wylosowana <= 60)
                     {
                         // Floor 0 is worded as the ground floor.
-                        var wism = przypisanyWiezien.pietro == 0 ? "parteru" : przypisanyWiezien.pietro + " piętra";
-                        wiezien.podejrzenie = "Myślę, że mordercą jest ktoś z " + wism + ". Na schodach widziałem ślady krwi prowadzące tam, zanim ktoś je zmył.";
+                        var pietroSlownie = przypisanyWiezien.pietro == 0 ? "parteru" : przypisanyWiezien.pietro + " piętra";
+                        wiezien.podejrzenie = "Myślę, że mordercą jest ktoś z " + pietroSlownie + ". Na schodach widziałem ślady krwi prowadzące tam, zanim ktoś je zmył.";
                     }
                     else
                     {
