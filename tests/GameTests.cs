@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of the game, each on a fresh scene that the example builds.
+/// Tests of what the game does, each on a fresh scene that the example builds.
 /// </summary>
 public class GameTests
 {
